@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class InGameAdCallback : StateMachineBehaviour {
+
+    override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        Main main = GameObject.Find("SceneMain").GetComponent("Main") as Main;
+        main.OnInGameAdEnd();
+    }
+}
