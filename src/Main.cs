@@ -279,6 +279,7 @@ public class Main : MonoBehaviour
                 {
                     CreateTile();
                     ResetChanged();
+                    CheckInGameAd();
                 }
             }
             else

@@ -18,7 +18,7 @@ public class MainMenu : MonoBehaviour
 
 	public GameObject	m_MissionContainer;
 
-	public LoopScrollRect m_StageScroll;
+	public DynamicScroll m_StageScroll;
 	
 	public GameObject		missionButton;
 	public GameObject		ShopPanel;
@@ -84,7 +84,7 @@ public class MainMenu : MonoBehaviour
 
 		SetMoney(userInfo.NumofCoin);
 
-		m_StageScroll.RefillCells (0);
+		m_StageScroll.FocusingCurrentStage ();
 	}
 
 	public void RefreshUIText()

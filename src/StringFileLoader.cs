@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using Framework;
 
 public class StringFileLoader : MonoBehaviour {
 
@@ -168,6 +167,11 @@ public class StringFileLoader : MonoBehaviour {
 	public string GetString(int strIndex)
 	{
 		return MultiLanguageStringDepositDictionary[LangugeIndex].getStringByIndex (strIndex);
+	}
+
+	public string GetString(OutsideConst.eString strIndex)
+	{
+		return GetString((int)strIndex);
 	}
 
 	public string GetString(int languageIndex, int strIndex)
