@@ -68,7 +68,7 @@ namespace UnityEngine
             {
                 if (data == null)
                 {
-                    data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-player");
+                    data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "game-player");
                     Directory.CreateDirectory(data);
                 }
                 return data;

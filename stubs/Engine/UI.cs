@@ -110,7 +110,9 @@ namespace UnityEngine.EventSystems
     public class EventSystem
     {
         public static EventSystem current { get; } = new EventSystem();
-        public bool IsPointerOverGameObject(int pointerId) => false;
+        // The player sets it while a full-screen panel covers the touch (Unity finds that by a UI raycast).
+        public bool pointerOverUI;
+        public bool IsPointerOverGameObject(int pointerId) => pointerOverUI;
     }
 }
 
