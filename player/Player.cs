@@ -462,6 +462,7 @@ public static class Player
 		{
 			case "tap":
 				if (a.Length < 2) goto default;
+				Engine.Frame(); // a panel opened by the last command gets its Start first, as before a real tap
 				Tap(a[1], a.Length > 2 ? int.Parse(a[2]) : 1, sb);
 				Engine.Frame();
 				break;
