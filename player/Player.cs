@@ -398,11 +398,11 @@ public static class Player
 		var ft = m.FirstStageTutorial.AddComponent<FirstStageTutorial>();
 		ft.m_GameMain = m.gameObject;
 		ft.m_PhasePanels = new GameObject[5];
-		ft.m_ExplainPhases = new GameObject[4];
+		ft.m_ExplainPhases = new GameObject[5];
 		for (int i = 0; i < 5; i++)
 		{
 			var ph = ft.m_PhasePanels[i] = O("Phase" + (i + 1), m.FirstStageTutorial, i == 0);
-			if (i < 4) T("Text", ft.m_ExplainPhases[i] = O("Explain", ph));
+			T("Text", ft.m_ExplainPhases[i] = O("Explain", ph));
 		}
 		ft.m_ClosePanel = O("ClosePanel", m.FirstStageTutorial, false);
 		B("Btn_TutorialClose", ft.m_PhasePanels[4], () => ft.m_ClosePanel.SetActive(true));
@@ -470,11 +470,12 @@ public static class Player
 				if (a.Length < 3) goto default;
 				var d = new Vector2(F(a[1]), F(a[2]));
 				Press(Mid, TouchPhase.Began);
-				Drag(d.y);
+				bool list = Drag(d.y);
 				Press(Mid + new Vector2(d.x / 2, d.y / 2), TouchPhase.Moved);
 				Press(Mid + d, TouchPhase.Moved);
 				Press(Mid + d, TouchPhase.Ended);
-				for (int i = 0; i < 5; i++) Engine.Frame();
+				// A dragged list keeps moving after the finger lifts, as on a phone: 0.3 s in all, so the stage list refills and settles.
+				for (int i = 0; i < (list ? 12 : 5); i++) Engine.Frame();
 				break;
 			case "touch":
 				var p = new Vector2(Screen.width / 2, Screen.height / 10);
@@ -515,9 +516,10 @@ public static class Player
 
 	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
-	// A drag moves the content of the scroll views on screen, within their range (one pixel past an end, so the list refills).
-	static void Drag(float dy)
+	// A drag moves the content of the scroll views on screen, within their range (one pixel past an end, so the list refills); true when there was one.
+	static bool Drag(float dy)
 	{
+		bool any = false;
 		foreach (var g in Roots().SelectMany(r => r.Value).SelectMany(Walk).Where(g => g.activeInHierarchy))
 		{
 			var s = g.GetComponent<ScrollRect>();
@@ -525,7 +527,9 @@ public static class Player
 			var p = s.content.localPosition;
 			p.y = Mathf.Clamp(p.y + dy, -1, Math.Max(0, s.content.sizeDelta.y - ((RectTransform)s.transform).sizeDelta.y) + 1);
 			s.content.localPosition = p;
+			any = true;
 		}
+		return any;
 	}
 
 	static void Press(Vector2 p, TouchPhase ph)
@@ -594,9 +598,10 @@ public static class Player
 			var d = x.GetTileData();
 			string s = d.BuildingType == 0 ? "" : "?BWGRN"[Math.Min(d.BuildingType, 5)] + d.BuildingLevel.ToString();
 			if (d.TileType == 2) s = "*" + s;
+			if (x.GetComponentsInChildren<Animator>().Any(a => a.GetBool("IsPlay"))) s += "!"; // a watchtower's damage popup plays
 			cells[x.GetLocation().x, x.GetLocation().y] = s == "" ? "." : s;
 		}
-		sb.AppendLine("board (right: swipe 200 200, up: swipe -200 200, left: swipe -200 -200, down: swipe 200 -200)");
+		sb.AppendLine("board (right: swipe 200 200, up: swipe -200 200, left: swipe -200 -200, down: swipe 200 -200; ! damage popup)");
 		for (int y = size - 1; y >= 0; y--)
 		{
 			for (int x = 0; x < size; x++) sb.Append((cells[x, y] ?? "").PadRight(5));

@@ -122,6 +122,8 @@ public class DynamicScroll : MonoBehaviour {
     {
         // Finds the first stage of the block of four that holds the given stage. For example,
         // stage 9 gives 9, stage 8 gives 5 (so 8 ends the first row), and stage 0 gives 1.
+        // A stage past the last one (all cleared) gives the block that ends the list.
+        p_CurrentIndex = Mathf.Min(p_CurrentIndex, StageFileLoader.GetInstance().GetStageCount((int)eGameMode.eGameMode_Normal));
         int halfIndex = p_CurrentIndex / 4;
 
         if (p_CurrentIndex % 4 == 0 && halfIndex > 0)
@@ -226,6 +228,10 @@ public class DynamicScroll : MonoBehaviour {
     /// </summary>
     void RefreshTail()
     {
+        // A hidden last button holds no stage (RefreshMissionPool hid it), so the list already ends.
+        if (!m_MissionBtnList[m_BtnCount - 1].gameObject.activeSelf)
+            return;
+
         MissionBtn tempMissionBtn = new MissionBtn();
 
         for (int j = 0; j < 4; ++j)

@@ -82,7 +82,7 @@ public enum eGameMode
 public enum StringFileInfo
 {
 	DAILY_BONUS = 300,
-	MANUAL_OPERATE = 301,		// 301 to 304: one per first-stage tutorial phase
+	MANUAL_OPERATE = 301,		// 301 to 305: one per first-stage tutorial phase
 	MANUAL_OPERATE_END = 309,
 }
 

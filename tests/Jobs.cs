@@ -88,6 +88,20 @@ public class Jobs : Base
 		Assert.Equal("20", Text("20/Number"));
 	}
 
+	// Once stage 108 is cleared the current stage is 109: the list shows the last block and still ends at 108.
+	[Fact]
+	public void J05_StageList_EndsAtTheLastStageOnceAllAreCleared()
+	{
+		ToMenu(m => { m.SetIsConfirmTerms(true); m.SetDailyLogin(); m.SetCurrentStageIndex(109); });
+		Assert.Equal("105 106 107 108", Listed());
+		Run("swipe 0 700");
+		Assert.Equal("105 106 107 108", Listed());
+		Run("swipe 0 -700");
+		Assert.Equal("101 102 103 104 105 106 107 108", Listed());
+	}
+
+	static string Listed() => string.Join(" ", Enumerable.Range(1, 20).Where(i => On(i.ToString())).Select(i => int.Parse(Text(i + "/Number"))).OrderBy(n => n));
+
 	[Fact]
 	public void J06_PlayStage_GoalSwipeMergeCompleteResult()
 	{
