@@ -77,6 +77,12 @@ public class BundleDownloader : MonoBehaviour {
 		StartCoroutine(SaveAssetBundleOnDisk());
 	}
 	
+	void OnDestroy() {
+		if (request != null) {
+			request.Dispose();
+		}
+	}
+
 	void OnDownloadComplete() {
 		m_DownloadComplete = false;
 		if (DownloadCompleteCallBack != null)

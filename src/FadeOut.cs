@@ -1,7 +1,7 @@
 /*
  * Waits for a first touch or a left click anywhere, then raises BlackImg's alpha at FadeInSpeed
- * per second, about a third of a second at 3. At full opacity it unloads this object's scene and
- * adds Result_Success.
+ * per second, about a third of a second at 3. At full opacity it unloads this object's scene,
+ * adds Result_Success and disables itself, so that happens once.
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -26,6 +26,7 @@ public class FadeOut : MonoBehaviour {
             {
                 SceneManager.UnloadSceneAsync(gameObject.scene);
                 SceneManager.LoadScene("Result_Success", LoadSceneMode.Additive);
+                enabled = false;
                 
             }
 

@@ -154,10 +154,12 @@ public class ResultSceneUIMgr : MonoBehaviour
 
     void Update()
     {
-        // Same exit as OnMissionList, but without the button sound and without resetting the stage
-        // type.
+        // Same exit as OnMissionList, but without the button sound.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
+            if (UserInfoManager.GetInstance().GetPlayStageType() == (int)StageFileLoader.eStageType.eStageType_Infinite)
+                UserInfoManager.GetInstance().SetPlayStageType((int)StageFileLoader.eStageType.eStageType_Normal);
+
             AdsManager.GetInstance().CloseExtraResultBannerAds();
             SceneManager.UnloadSceneAsync(gameObject.scene);
 

@@ -1,8 +1,7 @@
 /*
  * Base class for persistent single-instance components. The first instance to wake is stored, kept
- * across scene loads and initialized through Init; a later duplicate destroys its own component.
- * If the getter finds an object before that object's Awake, Awake runs neither branch for it, so
- * Init is skipped.
+ * across scene loads and initialized through Init, also when the getter found it before its Awake;
+ * a later duplicate destroys its own component.
  */
 using UnityEngine;
 
@@ -53,7 +52,7 @@ public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
     private void Awake()
     {
         // インスタンスが無ければ設定する
-        if (m_Instance == null)
+        if (m_Instance == null || m_Instance == this)
         {
             m_Instance = (T)this;
             // シーン切り替え時などにも破棄しない

@@ -153,5 +153,7 @@ namespace UnityEngine.Networking
         public bool isError => isDone && error != null;
         public long responseCode => isDone ? task.Result : 0;
         public float downloadProgress => isDone ? 1f : 0f;
+        // Nothing native to release here.
+        public void Dispose() { }
     }
 }
