@@ -55,7 +55,7 @@ public class BuyIngameItem : MonoBehaviour {
 		}
 		
 		if (UserInfoManager.GetInstance().GetUserInfo().NumofCoin < ItemPrice) {
-			Main pMain = GameObject.Find("SceneMain").GetComponent ("Main") as Main;
+			Main pMain = GameObject.Find("SceneMain").GetComponent<Main>();
 			pMain.OnOpenShop();
 		} else {
 			//Updata BuyItemCount
@@ -65,7 +65,7 @@ public class BuyIngameItem : MonoBehaviour {
 			
 			UserInfoManager.GetInstance().Save ();
 
-			Main pMain = GameObject.Find("SceneMain").GetComponent ("Main") as Main;			
+			Main pMain = GameObject.Find("SceneMain").GetComponent<Main>();			
 			pMain.UpdateItemCount(ItemType);
 			pMain.UpdateCoin();
 		}

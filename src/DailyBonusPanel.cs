@@ -104,7 +104,7 @@ public class DailyBonusPanel : MonoBehaviour {
                 value = DailyLoginRewardList[listIndex, 1];
                 // Adds to the stored count for that item rather than replacing it.
                 value += uiMgr.GetUserInfo().NumofItem[itemValue];
-                uiMgr.SetNumofItem((eItem)itemValue, (int)value);
+                uiMgr.SetNumofItem(itemValue, value);
             }
 
             uiMgr.Save();

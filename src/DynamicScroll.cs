@@ -58,7 +58,7 @@ public class DynamicScroll : MonoBehaviour {
         {
             string nameText = (i+1).ToString();
 
-            MissionBtn btn = ((MissionBtn)transform.Find(nameText).GetComponent("MissionBtn"));
+            MissionBtn btn = transform.Find(nameText).GetComponent<MissionBtn>();
             
             m_MissionBtnList.Add(btn);
         }

@@ -10,7 +10,7 @@ public class GoalActionCallback : StateMachineBehaviour {
 	{
 		GameObject GoalEffect = GameObject.Find("MissionGoal");
 		GoalEffect.SetActive(false);
-		Main mainscript = GameObject.Find("SceneMain").GetComponent("Main") as Main;
+		Main mainscript = GameObject.Find("SceneMain").GetComponent<Main>();
 		mainscript.SetIsViewGoal ();
 		animator.enabled= false;
 		

@@ -150,7 +150,7 @@ public class GuideController : MonoBehaviour {
 
         for (int i = 0; i < Count; i++)
         {
-            GameObject indecator = (GameObject)Instantiate(IndecatorPrefab, m_IndecatorContainer.transform);
+            GameObject indecator = Instantiate(IndecatorPrefab, m_IndecatorContainer.transform);
             indecator.GetComponent<GuideIndicator>().Id = i;
             indecator.GetComponent<GuideIndicator>().Controller = this;
             m_Indicators.Add(indecator);

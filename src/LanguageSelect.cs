@@ -26,7 +26,7 @@ public class LanguageSelect : MonoBehaviour {
             LanguageBtn[i] = gameObject.transform.Find("Language_" + i).gameObject;
 
             GameObject CheckBox = LanguageBtn[i].transform.Find("Check").gameObject;
-            Text NameTxt = LanguageBtn[i].transform.Find("Name").GetComponent("Text") as Text;
+            Text NameTxt = LanguageBtn[i].transform.Find("Name").GetComponent<Text>();
             if (CurrSelectLanguageIndex == i) {
                 CheckBox.SetActive(true);
             } else {

@@ -1373,7 +1373,7 @@ public class Main : MonoBehaviour
             //팝업 보여줌.
             PlaySnd((int)eSoundClipIndex.eSoundClipIndex_Btn);
             BuyItemPanel.SetActive(true);
-            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent("BuyIngameItem") as BuyIngameItem;
+            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>();
             tmp.Init((int)eItemCount.eItemCount_Undo);
         }
     }
@@ -1444,7 +1444,7 @@ public class Main : MonoBehaviour
             //팝업 보여줌.
             PlaySnd((int)eSoundClipIndex.eSoundClipIndex_Btn);
             BuyItemPanel.SetActive(true);
-            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent("BuyIngameItem") as BuyIngameItem;
+            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>();
             tmp.Init((int)eItemCount.eItemCount_Redevelopment);
         }
     }
@@ -1516,7 +1516,7 @@ public class Main : MonoBehaviour
             //팝업 보여줌.
             PlaySnd((int)eSoundClipIndex.eSoundClipIndex_Btn);
             BuyItemPanel.SetActive(true);
-            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent("BuyIngameItem") as BuyIngameItem;
+            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>();
             tmp.Init((int)eItemCount.eItemCount_Demolition);
         }
     }

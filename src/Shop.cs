@@ -87,7 +87,7 @@ public class Shop : MonoBehaviour
         GameObject sceneMainobj = GameObject.Find("SceneMain");
         if (sceneMainobj != null)
         {
-            Main scenemain = sceneMainobj.GetComponent("Main") as Main;
+            Main scenemain = sceneMainobj.GetComponent<Main>();
             scenemain.UpdateCoin();
         }
 

@@ -94,7 +94,7 @@ public class TileScript : MonoBehaviour
 			m_LifeTime = 3;
 
 			var trapResource = Resources.Load ("Prefabs/Trap") as GameObject;
-			m_Trap = (GameObject)Instantiate(trapResource);
+			m_Trap = Instantiate(trapResource);
 			m_Trap.transform.parent = transform;
 			m_Trap.transform.localPosition = new Vector3(0, 0.20f, 0);
 			m_Trap.transform.localScale = new Vector3(0.98f, 0.98f, 1);
@@ -103,7 +103,7 @@ public class TileScript : MonoBehaviour
 		if (m_TileData.BuildingType != (int)BUILDING_TYPE.NONE) 
 		{
 			var buildingResource = Resources.Load ("Prefabs/Building_" + m_TileData.BuildingType.ToString() + "_" + m_TileData.BuildingLevel.ToString()) as GameObject;
-			m_Building = (GameObject)Instantiate(buildingResource);
+			m_Building = Instantiate(buildingResource);
 			m_Building.transform.parent = transform;
 			m_Building.transform.localPosition = new Vector3(0, 0.20f, 0);
 			m_Building.transform.localScale = new Vector3(0.97f, 0.97f, 1f);
@@ -122,7 +122,7 @@ public class TileScript : MonoBehaviour
 		if (m_TileData.BuildingType == (int)BUILDING_TYPE.DAMAGE_UP) 
 		{
 			var damagePopupResource = Resources.Load ("Prefabs/DamagePopup") as GameObject;
-			m_DamagePopup = (GameObject)Instantiate(damagePopupResource);
+			m_DamagePopup = Instantiate(damagePopupResource);
 			m_DamagePopup.transform.parent = transform;
 			m_DamagePopup.transform.localPosition = new Vector3(0, 0.20f, 0);
 		}
@@ -139,7 +139,7 @@ public class TileScript : MonoBehaviour
 		if (m_TileData.TileType == (int)TILE_TYPE.TRAP) 
 		{
 			var trapResource = Resources.Load ("Prefabs/Trap") as GameObject;
-			m_Trap = (GameObject)Instantiate(trapResource);
+			m_Trap = Instantiate(trapResource);
 			m_Trap.transform.parent = transform;
 			m_Trap.transform.localPosition = new Vector3(0, 0.20f, 0);
 			m_Trap.transform.localScale = new Vector3(0.98f, 0.98f, 1);
@@ -154,7 +154,7 @@ public class TileScript : MonoBehaviour
 		if (m_TileData.BuildingType != (int)BUILDING_TYPE.NONE) 
 		{
 			var buildingResource = Resources.Load ("Prefabs/Building_" + m_TileData.BuildingType.ToString() + "_" + m_TileData.BuildingLevel.ToString()) as GameObject;
-			m_Building = (GameObject)Instantiate(buildingResource);
+			m_Building = Instantiate(buildingResource);
 			m_Building.transform.parent = transform;
 			m_Building.transform.localPosition = new Vector3(0, 0.20f, 0);
 			m_Building.transform.localScale = new Vector3(0.97f, 0.97f, 1f);
@@ -178,7 +178,7 @@ public class TileScript : MonoBehaviour
 			m_MoveDirection = moveDirection;
 			m_DestinationCount = 4;
 			var buildingResource = Resources.Load ("Prefabs/Building_" + m_TileData.BuildingType.ToString() + "_" + m_TileData.BuildingLevel.ToString()) as GameObject;
-			m_MoveBuilding = (GameObject)Instantiate(buildingResource);
+			m_MoveBuilding = Instantiate(buildingResource);
 			m_MoveBuilding.transform.parent = transform;
 			m_MoveBuilding.transform.localPosition = new Vector3(0, 0.20f, 0);
 			m_MoveBuilding.transform.localScale = new Vector3(0.97f, 0.97f, 1f);

@@ -61,7 +61,6 @@ public class UserInfoManager : MonoBehaviour
 
 	public void SetNumofCoin(int coin) { Info.NumofCoin = coin; }
 	public void SetNumofItem(int item, int num) { Info.NumofItem[item] = num; }
-	public void SetNumofItem(eItem item, int num) { Info.NumofItem[(int)item] = num; }
 	public void SetCurrentStageIndex(int index) { Info.CurrentStageIndex = index; }
 	public void SetStageClearInfo(int index, int star) { Info.StageClearInfo[index] = star; }
 	public void SetHighScore(int score) { Info.HighScore = score; }

@@ -147,7 +147,6 @@ namespace UnityEngine
             return default(T);
         }
         public Component GetComponent(Type type) => comps.Find(type.IsInstanceOfType);
-        public Component GetComponent(string type) => comps.Find(c => c.GetType().Name == type);
         public T GetComponentInChildren<T>()
         {
             var l = GetComponentsInChildren<T>();
@@ -185,7 +184,6 @@ namespace UnityEngine
         public override string name { get { return go?.name; } set { go.name = value; } }
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
-        public Component GetComponent(string type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         internal virtual void Cloned() { }
