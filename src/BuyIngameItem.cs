@@ -28,9 +28,9 @@ public class BuyIngameItem : MonoBehaviour {
 		string StrPrice = string.Empty;
 		
 		switch (ItemType) {
-		case 1: StrDescript = StringFileLoader.GetInstance().GetString(60); StrPrice = ItemPriceUndo.ToString(); break;
-		case 2: StrDescript = StringFileLoader.GetInstance().GetString(62); StrPrice = ItemPriceDemolition.ToString();break;
-		case 3: StrDescript = StringFileLoader.GetInstance().GetString(64); StrPrice = ItemPriceReDevelopment.ToString(); break;
+		case (int)eItemCount.eItemCount_Undo: StrDescript = StringFileLoader.GetInstance().GetString(60); StrPrice = ItemPriceUndo.ToString(); break;
+		case (int)eItemCount.eItemCount_Demolition: StrDescript = StringFileLoader.GetInstance().GetString(62); StrPrice = ItemPriceDemolition.ToString();break;
+		case (int)eItemCount.eItemCount_Redevelopment: StrDescript = StringFileLoader.GetInstance().GetString(64); StrPrice = ItemPriceReDevelopment.ToString(); break;
 		default: break;
 		}
 		
@@ -48,9 +48,9 @@ public class BuyIngameItem : MonoBehaviour {
 	{
 		int ItemPrice = 0;
 		switch (ItemType) {
-		case 1: ItemPrice = ItemPriceUndo; break;
-		case 2: ItemPrice = ItemPriceDemolition; break;
-		case 3: ItemPrice = ItemPriceReDevelopment; break;
+		case (int)eItemCount.eItemCount_Undo: ItemPrice = ItemPriceUndo; break;
+		case (int)eItemCount.eItemCount_Demolition: ItemPrice = ItemPriceDemolition; break;
+		case (int)eItemCount.eItemCount_Redevelopment: ItemPrice = ItemPriceReDevelopment; break;
 		default: break;
 		}
 		

@@ -155,7 +155,7 @@ public class DynamicScroll : MonoBehaviour {
                 
                 //스테이지에 대한 정보를 가져옴
 
-                StageData sd = StageFileLoader.GetInstance().GetStageDataByStageIndex(index, 0);
+                StageData sd = StageFileLoader.GetInstance().GetStageDataByStageIndex(index, (int)StageFileLoader.eStageType.eStageType_Normal);
 
                 //index 번째 버튼
                 m_MissionBtnList[i].SetInfo(sd, UserInfoManager.GetInstance().GetUserInfo().StageClearInfo[index], UserInfoManager.GetInstance().GetUserInfo().CurrentStageIndex);
@@ -203,7 +203,7 @@ public class DynamicScroll : MonoBehaviour {
             //최하위 버튼을 최상위로
             tempMissionBtn = m_MissionBtnList[m_BtnCount - 1];
             //스테이지에 대한 정보를 가져옴
-            StageData sd = StageFileLoader.GetInstance().GetStageDataByStageIndex(index, 0);
+            StageData sd = StageFileLoader.GetInstance().GetStageDataByStageIndex(index, (int)StageFileLoader.eStageType.eStageType_Normal);
 
             //인덱스 번째 버튼
             m_MissionBtnList[m_BtnCount - 1].SetInfo(sd, UserInfoManager.GetInstance().GetUserInfo().StageClearInfo[index], UserInfoManager.GetInstance().GetUserInfo().CurrentStageIndex);
@@ -279,7 +279,7 @@ public class DynamicScroll : MonoBehaviour {
             // The top button is refilled with the next stage and moved to the end of the list.
             tempMissionBtn = m_MissionBtnList[0];
             //스테이지에 대한 정보를 가져옴
-            StageData sd = StageFileLoader.GetInstance().GetStageDataByStageIndex(index, 0);
+            StageData sd = StageFileLoader.GetInstance().GetStageDataByStageIndex(index, (int)StageFileLoader.eStageType.eStageType_Normal);
 
             //index 번째 버튼
             m_MissionBtnList[0].SetInfo(sd, UserInfoManager.GetInstance().GetUserInfo().StageClearInfo[index], UserInfoManager.GetInstance().GetUserInfo().CurrentStageIndex);

@@ -44,7 +44,7 @@ public class GuideController : MonoBehaviour {
 
     public void Init(int StageIndex)
     {
-        StageData curStageData = StageFileLoader.GetInstance().GetStageDataByStageIndex(StageIndex, 0);
+        StageData curStageData = StageFileLoader.GetInstance().GetStageDataByStageIndex(StageIndex, (int)StageFileLoader.eStageType.eStageType_Normal);
         Init(curStageData.TutorialStartIndex, curStageData.TutorialPageCount, true);
     }
 

@@ -296,7 +296,7 @@ public class Main : MonoBehaviour
                         Debug.Log("Game End");
 
                         // TimeAttack -> Mission Clear 연출
-                        if (UserInfoManager.GetInstance().GetPlayStageType() == 1)
+                        if (UserInfoManager.GetInstance().GetPlayStageType() == (int)StageFileLoader.eStageType.eStageType_Infinite)
                             StartMissionCompleteProcess();
                         else
                         {
@@ -333,7 +333,7 @@ public class Main : MonoBehaviour
         // Banner Ads Close
         AdsManager.GetInstance().CloseBannerAds();
 
-        if (UserInfoManager.GetInstance().GetPlayStageType() != 1) // Mission
+        if (UserInfoManager.GetInstance().GetPlayStageType() != (int)StageFileLoader.eStageType.eStageType_Infinite) // Mission
         {
             // 광고 Skip
             AdsManager.GetInstance().SetIsPrevStageFailed(!isSuccess);
@@ -711,7 +711,7 @@ public class Main : MonoBehaviour
         }
 
         // FirstReward Item
-        if (UserInfoManager.GetInstance().GetPlayStageType()!=1 &&
+        if (UserInfoManager.GetInstance().GetPlayStageType() != (int)StageFileLoader.eStageType.eStageType_Infinite &&
             UserInfoManager.GetInstance().GetUserInfo().StageClearInfo[m_StageData.Index] == 0)
         {
             m_IsFirstPlay = true;
@@ -943,10 +943,10 @@ public class Main : MonoBehaviour
                             return false;
 
                         // 포지션 검사
-                        if ((moveDirection == 1 && targetBuilding.GetComponent<TileScript>().GetLocation().x == 0) ||
-                            (moveDirection == 2 && targetBuilding.GetComponent<TileScript>().GetLocation().x == m_StageData.TileSize - 1) ||
-                            (moveDirection == 3 && targetBuilding.GetComponent<TileScript>().GetLocation().y == m_StageData.TileSize - 1) ||
-                            (moveDirection == 4 && targetBuilding.GetComponent<TileScript>().GetLocation().y == 0))
+                        if ((moveDirection == (int)eDirection.Direction_Left && targetBuilding.GetComponent<TileScript>().GetLocation().x == 0) ||
+                            (moveDirection == (int)eDirection.Direction_Right && targetBuilding.GetComponent<TileScript>().GetLocation().x == m_StageData.TileSize - 1) ||
+                            (moveDirection == (int)eDirection.Direction_Up && targetBuilding.GetComponent<TileScript>().GetLocation().y == m_StageData.TileSize - 1) ||
+                            (moveDirection == (int)eDirection.Direction_Down && targetBuilding.GetComponent<TileScript>().GetLocation().y == 0))
                         {
                             if (isRealMove == true)
                             {

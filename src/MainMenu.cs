@@ -114,11 +114,11 @@ public class MainMenu : MonoBehaviour
 	public void OnMissionSelected ( int ID )
 	{
 		if (!IsGamePlaying) {
-			PlaySnd (0);
+			PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
 			IsGamePlaying = true;
 
 			Debug.Log ("OnMissionSelected() -  " + ID.ToString ());
-			UserInfoManager.GetInstance ().SetPlayStageData (ID, 0);
+			UserInfoManager.GetInstance ().SetPlayStageData (ID, (int)StageFileLoader.eStageType.eStageType_Normal);
 			StartCoroutine (AsynchronousLoad ("GameMain"));
 		}
 	}
@@ -153,7 +153,7 @@ public class MainMenu : MonoBehaviour
 
     public void OnOpenStory ()
 	{
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
 
 		GuidePanel.SetActive (true);
 		GuidePanel.GetComponent<GuideController> ().Init (1, 16, false);
@@ -161,25 +161,25 @@ public class MainMenu : MonoBehaviour
 
 	public void OnOption ()
 	{   
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
 		OptionPanel.SetActive (true);
 	}
 
     public void OnOpenAchievements()
     {
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
         Singleton<SocialClient>.Instance.ShowAchievementsUI();
     }
 
     public void OnOpenReaderBoard()
     {
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
         Singleton<SocialClient>.Instance.ShowReaderBoardUI();
     }
 
 	public void OnMoreGames()
 	{
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
 
         // 개발자 페이지
         Application.OpenURL("http://play.google.com/store/apps/dev?id=DEVELOPER_ID");
@@ -187,14 +187,14 @@ public class MainMenu : MonoBehaviour
 
 	public void OnShop () 
 	{
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
 
 		ShopPanel.SetActive (true);
 	}
 
 	public void OnQuit() 
 	{
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
 
 		QuitPanel.SetActive (true);
 	}
@@ -227,14 +227,14 @@ public class MainMenu : MonoBehaviour
 	public void OnAllClearMode()
 	{
 		UserInfoManager.GetInstance ().SetNumofCoin (100000);
-		UserInfoManager.GetInstance ().SetCurrentStageIndex (StageFileLoader.GetInstance ().GetStageCount (0));
+		UserInfoManager.GetInstance ().SetCurrentStageIndex (StageFileLoader.GetInstance ().GetStageCount ((int)StageFileLoader.eStageType.eStageType_Normal));
 		UserInfoManager.GetInstance ().Save ();
 		RefreshUI ();
 	}
 
 	public void OnOpenInfiniteStageGuidePanel()
 	{
-		PlaySnd (0);
+		PlaySnd ((int)eSoundClipIndex.eSoundClipIndex_Btn);
 
 		InfiniteStageGuidePanel.SetActive (true);
 	}
@@ -244,7 +244,7 @@ public class MainMenu : MonoBehaviour
 		if (!IsGamePlaying) {
 			IsGamePlaying = true;
 
-			UserInfoManager.GetInstance ().SetPlayStageData (InfiniteStageModeClassicIndex, 1);
+			UserInfoManager.GetInstance ().SetPlayStageData (InfiniteStageModeClassicIndex, (int)StageFileLoader.eStageType.eStageType_Infinite);
 			StartCoroutine (AsynchronousLoad ("GameMain"));
 		}
 	}
@@ -254,7 +254,7 @@ public class MainMenu : MonoBehaviour
 		if (!IsGamePlaying) {
 			IsGamePlaying = true;
 
-			UserInfoManager.GetInstance ().SetPlayStageData (InfiniteStageModeEdoIndex, 1);
+			UserInfoManager.GetInstance ().SetPlayStageData (InfiniteStageModeEdoIndex, (int)StageFileLoader.eStageType.eStageType_Infinite);
 			StartCoroutine (AsynchronousLoad ("GameMain"));
 		}
 	}

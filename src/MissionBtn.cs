@@ -67,10 +67,10 @@ public class MissionBtn : MonoBehaviour
 
 	public void UpdateBtn( int p_MissionIndex )
 	{
-		if (p_MissionIndex > StageFileLoader.GetInstance().GetStageCount(0)) {
+		if (p_MissionIndex > StageFileLoader.GetInstance().GetStageCount((int)StageFileLoader.eStageType.eStageType_Normal)) {
 			this.gameObject.SetActive (false);
 		} else {
-			StageData stageData = StageFileLoader.GetInstance ().GetStageDataByStageIndex (p_MissionIndex, 0);
+			StageData stageData = StageFileLoader.GetInstance ().GetStageDataByStageIndex (p_MissionIndex, (int)StageFileLoader.eStageType.eStageType_Normal);
 			SetInfo (stageData, UserInfoManager.GetInstance ().GetUserInfo ().StageClearInfo [p_MissionIndex], UserInfoManager.GetInstance ().GetUserInfo ().CurrentStageIndex);
 		}
 	}

@@ -21,12 +21,12 @@ public class ReceiveAdItem : MonoBehaviour
     public void Init(int p_ItemType, int p_ItemCount)
     {
         // Type 0 returns early and leaves the icon and count as they already were.
-        if (p_ItemType == 0)
+        if (p_ItemType == (int)eItemCount.eItemCount_Dummy)
             return;
 
         // Types 1 to 3 load the item icon with that number, and type 4 and above load the gold
         // icon.
-        if(p_ItemType < 4 )
+        if(p_ItemType < (int)eItemCount.eItemCount_Coin )
         {
             string FullName = string.Format(ITEM_NAME_PATH, p_ItemType);
             ItemIcon.sprite = Resources.Load(FullName, typeof(Sprite)) as Sprite;

@@ -141,7 +141,7 @@ public class ResultSceneUIMgr : MonoBehaviour
             }
 
             // The banner is shown only when no first-clear reward panel is on screen.
-            if (CurrentStage.FirstRewardItemType == 0 || UserInfoManager.GetInstance().GetFirstPlay() == false)
+            if (CurrentStage.FirstRewardItemType == (int)eFirstRewardItemType.None || UserInfoManager.GetInstance().GetFirstPlay() == false)
                 AdsManager.GetInstance().ShowExtraResultBannerAds();
         }
         else
@@ -364,7 +364,7 @@ public class ResultSceneUIMgr : MonoBehaviour
         // current play type; otherwise returns to the menu.
         if (CurrentStage.Index < StageFileLoader.GetInstance().GetStageCount(UserInfoManager.GetInstance().GetPlayStageType()))
         {
-            UserInfoManager.GetInstance().SetPlayStageData(CurrentStage.Index + 1, 0);
+            UserInfoManager.GetInstance().SetPlayStageData(CurrentStage.Index + 1, (int)StageFileLoader.eStageType.eStageType_Normal);
 
             UnityEngine.SceneManagement.SceneManager.LoadScene("GameMain", LoadSceneMode.Additive);
         }
@@ -402,14 +402,14 @@ public class ResultSceneUIMgr : MonoBehaviour
 
     private void InitFirstRewardInfo()
     {
-        if (CurrentStage.FirstRewardItemType == 0)
+        if (CurrentStage.FirstRewardItemType == (int)eFirstRewardItemType.None)
             return;
 
         RewardInfo.SetActive(true);
 
         // Types 1 to 3 load a numbered item icon; higher types keep whatever sprite RewardItemIcon
         // already has.
-        if (CurrentStage.FirstRewardItemType < 4)
+        if (CurrentStage.FirstRewardItemType < (int)eFirstRewardItemType.Coin)
         {
             string FullName = string.Format(ITEM_NAME_PATH, CurrentStage.FirstRewardItemType);
             RewardItemIcon.sprite = Resources.Load(FullName, typeof(Sprite)) as Sprite;

@@ -120,13 +120,13 @@ public class StageFileLoader : MonoBehaviour
         Load();
     }
 
-    public StageData GetStageDataByStageIndex(int StageIndex, int StageType = 0)
+    public StageData GetStageDataByStageIndex(int StageIndex, int StageType = (int)eStageType.eStageType_Normal)
     { 
         // The Dictionary indexer throws KeyNotFoundException for an index that was not loaded.
         return StageDataDictionary[StageType][StageIndex];
     }
 
-    public int GetStageCount(int StageType = 0)
+    public int GetStageCount(int StageType = (int)eStageType.eStageType_Normal)
     {
         return StageDataDictionary[StageType].Count;
     }

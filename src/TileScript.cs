@@ -38,19 +38,19 @@ public class TileScript : MonoBehaviour
 	{
 		switch (m_MoveDirection) 
 		{
-		case 1:
+		case (int)eDirection.Direction_Left:
 			m_MoveDeltaX = -0.2f;
 			m_MoveDeltaY = -0.1f;
 			break;
-		case 2:
+		case (int)eDirection.Direction_Right:
 			m_MoveDeltaX = 0.2f;
 			m_MoveDeltaY = 0.1f;
 			break;
-		case 3:
+		case (int)eDirection.Direction_Up:
 			m_MoveDeltaX = -0.2f;
 			m_MoveDeltaY = 0.1f;
 			break;
-		case 4:
+		case (int)eDirection.Direction_Down:
 			m_MoveDeltaX = 0.2f;
 			m_MoveDeltaY = -0.1f;
 			break;
@@ -224,7 +224,7 @@ public class TileScript : MonoBehaviour
 				// 폭파 이펙트
 				ExplosionEFX.GetComponent<ParticleSystem> ().Play ();
 
-				m_TileData.BuildingType = 0;
+				m_TileData.BuildingType = (int)BUILDING_TYPE.NONE;
 				m_TileData.BuildingLevel = 0;
 				IsEmpty = true;
 			}

@@ -11,9 +11,9 @@ public struct UserInfo
 		this.StageClearInfo = new int[300];
 		this.NumofCoin = coin;
 		this.NumofItem = new int[4];
-		this.NumofItem[1] = item_undo;
-		this.NumofItem[2] = item_demolition;
-		this.NumofItem[3] = item_redevelopment;
+		this.NumofItem[(int)eItemCount.eItemCount_Undo] = item_undo;
+		this.NumofItem[(int)eItemCount.eItemCount_Demolition] = item_demolition;
+		this.NumofItem[(int)eItemCount.eItemCount_Redevelopment] = item_redevelopment;
 		this.SelectedLanguageIndex = selectedlanguageindex;
 		this.IsBGMSoundOn = bgmon;
 		this.IsEffectSoundOn = effectsoundon;
