@@ -292,9 +292,7 @@ public class AdsManager : MonoBehaviour
 
 	private void UnityAdInitialize()
 	{		
-		string gameId = null;
-		
-		gameId = UnityAdsAndroidGameID;
+		string gameId = UnityAdsAndroidGameID;
 
 		if (Advertisement.isSupported == false)
 		{

@@ -57,9 +57,7 @@ public class BuildingPanel : MonoBehaviour {
         var image = building.GetComponent<Image>();
         image.sprite = Resources.Load(textureName, typeof(Sprite)) as Sprite;
 
-        GameObject levelText = building.transform.FindChild("Text").gameObject;
-        var text = levelText.GetComponent<Text>();
-        text.text = "Lv." + level;
+        building.transform.FindChild("Text").GetComponent<Text>().text = "Lv." + level;
 
         GameObject levelNew = building.transform.FindChild("Image").gameObject;
         levelNew.SetActive(false);

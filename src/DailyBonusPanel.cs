@@ -80,8 +80,7 @@ public class DailyBonusPanel : MonoBehaviour {
                 different = string.Format(ItemImageName, itemValue);                
             }
 
-            Sprite spr = Resources.Load("UI/" + different, typeof(Sprite)) as Sprite;
-            AttendanceCheck[i].transform.GetChild(1).GetComponent<Image>().sprite = spr;// IMG
+            AttendanceCheck[i].transform.GetChild(1).GetComponent<Image>().sprite = Resources.Load("UI/" + different, typeof(Sprite)) as Sprite;// IMG
             AttendanceCheck[i].transform.GetChild(2).GetComponent<Text>().text = "x " + DailyLoginRewardList[date, 1].ToString();// VAR
         }
         
@@ -108,8 +107,7 @@ public class DailyBonusPanel : MonoBehaviour {
             }
 
             uiMgr.Save();
-            Sprite spr = Resources.Load("UI/" + different, typeof(Sprite)) as Sprite;
-            ItemImage.sprite = spr;
+            ItemImage.sprite = Resources.Load("UI/" + different, typeof(Sprite)) as Sprite;
             BonusItemNumText.text = "x  " + DailyLoginRewardList[listIndex, 1].ToString();
         }
     }

@@ -40,8 +40,7 @@ public class LanguageSelect : MonoBehaviour {
                 NameTxt.text = StringFileLoader.GetInstance().GetString(44 + i);
             }
 
-            string text = NameTxt.text;
-            if (text.Length > 11) {
+            if (NameTxt.text.Length > 11) {
                 NameTxt.fontSize = 17;
             }
         }

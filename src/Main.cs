@@ -159,11 +159,7 @@ public class Main : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
         }
 
-        string str = "Start() -  ";
-        {
-            StageData asd = UserInfoManager.GetInstance().GetPlayStageData();
-            Debug.LogWarning(str + asd.Index.ToString());
-        }
+        Debug.LogWarning("Start() -  " + UserInfoManager.GetInstance().GetPlayStageData().Index.ToString());
 
         // Active Scene
         SceneManager.SetActiveScene(gameObject.scene);
@@ -924,8 +920,7 @@ public class Main : MonoBehaviour
 
                             targetBuilding.GetComponent<TileScript>().CombineNinja();
                             moveBuilding.GetComponent<TileScript>().MoveOutBuilding(moveDirection); //탈출
-                            m_NinjaKillCount++;
-                            m_NinjaKillCount++;
+                            m_NinjaKillCount += 2;
                         }
                     
                         return true;
@@ -1373,8 +1368,7 @@ public class Main : MonoBehaviour
             //팝업 보여줌.
             PlaySnd((int)eSoundClipIndex.eSoundClipIndex_Btn);
             BuyItemPanel.SetActive(true);
-            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>();
-            tmp.Init((int)eItemCount.eItemCount_Undo);
+            BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>().Init((int)eItemCount.eItemCount_Undo);
         }
     }
 
@@ -1444,8 +1438,7 @@ public class Main : MonoBehaviour
             //팝업 보여줌.
             PlaySnd((int)eSoundClipIndex.eSoundClipIndex_Btn);
             BuyItemPanel.SetActive(true);
-            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>();
-            tmp.Init((int)eItemCount.eItemCount_Redevelopment);
+            BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>().Init((int)eItemCount.eItemCount_Redevelopment);
         }
     }
 
@@ -1516,8 +1509,7 @@ public class Main : MonoBehaviour
             //팝업 보여줌.
             PlaySnd((int)eSoundClipIndex.eSoundClipIndex_Btn);
             BuyItemPanel.SetActive(true);
-            BuyIngameItem tmp = BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>();
-            tmp.Init((int)eItemCount.eItemCount_Demolition);
+            BuyItemPanel.transform.FindChild("Panel").GetComponent<BuyIngameItem>().Init((int)eItemCount.eItemCount_Demolition);
         }
     }
 
@@ -1769,12 +1761,10 @@ public class Main : MonoBehaviour
             int RandomNumber =  Random.Range(1, 6);
             for( int i = 1; i < 6; i++ )
             {
-                string Index = i.ToString();
-                
-                GameObject Object = Obj_Bg.transform.Find(Index).gameObject;
+                GameObject BgObject = Obj_Bg.transform.Find(i.ToString()).gameObject;
 
                 if( i == RandomNumber )
-                    Object.SetActive(true);
+                    BgObject.SetActive(true);
             }
         }
     }

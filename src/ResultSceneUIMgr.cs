@@ -237,8 +237,7 @@ public class ResultSceneUIMgr : MonoBehaviour
         }
 
         // Shows a random number with the same digit count as the score each frame.
-        int Score10 = Random.Range(MinRand, MaxRand);
-        Score.text = Score10.ToString();
+        Score.text = Random.Range(MinRand, MaxRand).ToString();
         Score.text += " <size=25>pts</size>";
     }
 

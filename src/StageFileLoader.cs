@@ -133,10 +133,8 @@ public class StageFileLoader : MonoBehaviour
 
     AssetBundle LoadAssetFromLocalDisk()
     {
-        AssetBundle retBundle = null;
         // LoadFromFile returns null when the file cannot be loaded, which sends Load to the
         // built-in XML.
-        retBundle = AssetBundle.LoadFromFile(System.IO.Path.Combine(XMLManager.PathForExternalFile(assetBundleDirectory), bundleName));
-        return retBundle;
+        return AssetBundle.LoadFromFile(System.IO.Path.Combine(XMLManager.PathForExternalFile(assetBundleDirectory), bundleName));
     }
 }

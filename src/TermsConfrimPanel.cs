@@ -35,7 +35,6 @@ public class TermsConfrimPanel : MonoBehaviour
 	private IEnumerator RefreshUIScrollFocus()
 	{
 		yield return 0;
-		UserInfo info = UserInfoManager.GetInstance().GetUserInfo();
 
 		// 스크롤뷰를 초기에 제일 위로 올라가도록 처리
 		m_ScrollPrivacyStatement.verticalNormalizedPosition = 1;

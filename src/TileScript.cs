@@ -114,8 +114,7 @@ public class TileScript : MonoBehaviour
 			// 함정
 			if (m_TileData.TileType == (int)TILE_TYPE.TRAP) 
 			{
-				var trapAnimator = m_Building.GetComponent<Animator> ();
-				trapAnimator.SetBool ("IsTrap", true);
+				buildingAnimator.SetBool ("IsTrap", true);
 			}
 		}
 
@@ -165,8 +164,7 @@ public class TileScript : MonoBehaviour
 			// 함정
 			if (m_TileData.TileType == (int)TILE_TYPE.TRAP) 
 			{
-				var trapAnimator = m_Building.GetComponent<Animator> ();
-				trapAnimator.SetBool ("IsTrap", true);
+				buildingAnimator.SetBool ("IsTrap", true);
 			}
 		}
 	}
@@ -306,8 +304,7 @@ public class TileScript : MonoBehaviour
 			return false;
 		}
 
-		var res = BuildingLevelChange (false);
-		return res;
+		return BuildingLevelChange (false);
 	}
 
 	public bool DecreaseLifeTime()
