@@ -59,7 +59,7 @@ public class DailyBonusPanel : MonoBehaviour {
         int listIndex = totalLoginCnt % DailyLoginRewardListNum;
        
 
-        string different;
+        string imageName;
         // Rounds the index down to a multiple of the slot count. With seven slots this is 0 for
         // every index from 0 to 6, so slot i shows day i.
         int base_count = (listIndex / AttendanceCheck.Length) * AttendanceCheck.Length;
@@ -71,16 +71,16 @@ public class DailyBonusPanel : MonoBehaviour {
             AttendanceCheck[i].transform.GetChild(0).gameObject.SetActive(date <= listIndex);// CHECK
            
             if (DailyLoginRewardList[date, 0] == (int)eItem.GOLD)        
-                different = GoldImageName;	            
+                imageName = GoldImageName;	            
             else
             {
                 int itemValue = DailyLoginRewardList[date, 0];
                 // The item type's number fills the icon name, so an item value of 2 loads
                 // icon_item2.
-                different = string.Format(ItemImageName, itemValue);                
+                imageName = string.Format(ItemImageName, itemValue);                
             }
 
-            AttendanceCheck[i].transform.GetChild(1).GetComponent<Image>().sprite = Resources.Load("UI/" + different, typeof(Sprite)) as Sprite;// IMG
+            AttendanceCheck[i].transform.GetChild(1).GetComponent<Image>().sprite = Resources.Load("UI/" + imageName, typeof(Sprite)) as Sprite;// IMG
             AttendanceCheck[i].transform.GetChild(2).GetComponent<Text>().text = "x " + DailyLoginRewardList[date, 1].ToString();// VAR
         }
         
@@ -92,14 +92,14 @@ public class DailyBonusPanel : MonoBehaviour {
             
             if (DailyLoginRewardList[listIndex, 0] == (int)eItem.GOLD)
             {
-                different = GoldImageName;	
+                imageName = GoldImageName;	
                 value = uiMgr.GetUserInfo().NumofCoin + DailyLoginRewardList[listIndex, 1];                
                 uiMgr.SetNumofCoin(value);
             }
             else
             {
                 int itemValue = DailyLoginRewardList[listIndex, 0];
-                different = string.Format(ItemImageName, itemValue);
+                imageName = string.Format(ItemImageName, itemValue);
                 value = DailyLoginRewardList[listIndex, 1];
                 // Adds to the stored count for that item rather than replacing it.
                 value += uiMgr.GetUserInfo().NumofItem[itemValue];
@@ -107,7 +107,7 @@ public class DailyBonusPanel : MonoBehaviour {
             }
 
             uiMgr.Save();
-            ItemImage.sprite = Resources.Load("UI/" + different, typeof(Sprite)) as Sprite;
+            ItemImage.sprite = Resources.Load("UI/" + imageName, typeof(Sprite)) as Sprite;
             BonusItemNumText.text = "x  " + DailyLoginRewardList[listIndex, 1].ToString();
         }
     }

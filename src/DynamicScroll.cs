@@ -124,12 +124,12 @@ public class DynamicScroll : MonoBehaviour {
         // stage 9 gives 9, stage 8 gives 5 (so 8 ends the first row), and stage 0 gives 1.
         // A stage past the last one (all cleared) gives the block that ends the list.
         p_CurrentIndex = Mathf.Min(p_CurrentIndex, StageFileLoader.GetInstance().GetStageCount((int)eGameMode.eGameMode_Normal));
-        int halfIndex = p_CurrentIndex / 4;
+        int rowIndex = p_CurrentIndex / 4;
 
-        if (p_CurrentIndex % 4 == 0 && halfIndex > 0)
-            halfIndex = halfIndex - 1;
+        if (p_CurrentIndex % 4 == 0 && rowIndex > 0)
+            rowIndex = rowIndex - 1;
 
-        int rnd = 1 + halfIndex * 4;
+        int firstIndex = 1 + rowIndex * 4;
         
         // Snaps the scroll to the top so the first filled row is what the player sees.
         m_ScrollRect.verticalNormalizedPosition = 1f;
@@ -139,7 +139,7 @@ public class DynamicScroll : MonoBehaviour {
         {
             // Buttons get consecutive stage numbers. Those past the last normal-mode stage are
             // hidden, and StageClearInfo is indexed by stage number.
-            int index = rnd + i;
+            int index = firstIndex + i;
             //인덱스가 보여지는지
             if (index > StageFileLoader.GetInstance().GetStageCount((int)eGameMode.eGameMode_Normal))
             {
@@ -179,7 +179,7 @@ public class DynamicScroll : MonoBehaviour {
         m_IsExeption = false;
 
 
-        MissionBtn tempMissionBtn = new MissionBtn();
+        MissionBtn tempMissionBtn;
 
         // Adds one stage per pass, four times. It returns as soon as the stage before the first
         // button would be below 1.
@@ -232,7 +232,7 @@ public class DynamicScroll : MonoBehaviour {
         if (!m_MissionBtnList[m_BtnCount - 1].gameObject.activeSelf)
             return;
 
-        MissionBtn tempMissionBtn = new MissionBtn();
+        MissionBtn tempMissionBtn;
 
         for (int j = 0; j < 4; ++j)
         {

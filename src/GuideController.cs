@@ -98,7 +98,7 @@ public class GuideController : MonoBehaviour {
         }
     }
 
-    void LoadStage(int Index)
+    void LoadPage(int Index)
     {
         string GuidImagePath = string.Format(GUID_IMAGE_PATH, Index);
         m_GuideImage.sprite = Resources.Load(GuidImagePath, typeof(Sprite)) as Sprite;
@@ -126,7 +126,7 @@ public class GuideController : MonoBehaviour {
 
     public void SetCurrentPage() {
         SelectIndicator(m_CurrentPageIndex);
-        LoadStage(m_TutorialStartIndex + m_CurrentPageIndex);
+        LoadPage(m_TutorialStartIndex + m_CurrentPageIndex);
         if (m_CurrentPageIndex == 0) {
             m_PrevBtn.SetActive(false);
         } else {

@@ -1374,9 +1374,9 @@ public class Main : MonoBehaviour
 
     public void UseRedevelopment()
     {
-        int DemolitionCount = UserInfoManager.GetInstance().GetUserInfo().NumofItem[(int)eItemCount.eItemCount_Redevelopment];
+        int RedevelopmentCount = UserInfoManager.GetInstance().GetUserInfo().NumofItem[(int)eItemCount.eItemCount_Redevelopment];
 
-        if ( DemolitionCount > 0 )
+        if ( RedevelopmentCount > 0 )
         {
             int NumNotChange = 0;
             
@@ -1424,7 +1424,7 @@ public class Main : MonoBehaviour
 
             m_TileLogList.Add(m_PrevTileData);
 
-            UserInfoManager.GetInstance().SetNumofItem((int)eItemCount.eItemCount_Redevelopment, (DemolitionCount - 1));
+            UserInfoManager.GetInstance().SetNumofItem((int)eItemCount.eItemCount_Redevelopment, (RedevelopmentCount - 1));
             UserInfoManager.GetInstance().Save();
 
             m_InGameItemUse[(int)eItemCount.eItemCount_Redevelopment]++;
@@ -1473,17 +1473,17 @@ public class Main : MonoBehaviour
             for (int x = 0; x < m_StageData.TileSize; x++)
                 for (int y = 0; y < m_StageData.TileSize; y++)
                 {
-                    int TileType = 0;
+                    int BuildingType = 0;
                     if( m_TileArr[x, y].GetComponent<TileScript>().GetTileData().BuildingType == (int)eBuildingType.Ninja )
-                        TileType = (int)eBuildingType.Ninja;
+                        BuildingType = (int)eBuildingType.Ninja;
                     else if( m_TileArr[x, y].GetComponent<TileScript>().GetTileData().BuildingType == (int)eBuildingType.Wall )
-                        TileType = (int)eBuildingType.Wall;
+                        BuildingType = (int)eBuildingType.Wall;
 
                     if( m_TileArr[x, y].GetComponent<TileScript>().Thunderbolt() == true )
                     {
-                        if( TileType == (int)eBuildingType.Ninja )
+                        if( BuildingType == (int)eBuildingType.Ninja )
                             m_NinjaKillCount++;
-                        else if( TileType == (int)eBuildingType.Wall )
+                        else if( BuildingType == (int)eBuildingType.Wall )
                             m_DestroyWallCount++;
                     }
                 }

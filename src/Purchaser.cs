@@ -91,7 +91,7 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 
 	public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
 	{
-		bool flag = false;
+		bool isKnownProduct = false;
 
 		for (int i = 0; i < m_Items.Length; i++)
 		{
@@ -110,13 +110,13 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 
 				ActionPurchased (true);
 				
-				flag = true;
+				isKnownProduct = true;
 				
 				break;
 			}
 		}
 		
-		if (!flag)
+		if (!isKnownProduct)
 		{
 			Debug.Log(string.Format("ProcessPurchase: FAIL. Unrecognized product: '{0}'", args.purchasedProduct.definition.id));
 
@@ -129,9 +129,9 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
 		return PurchaseProcessingResult.Complete;
 	}
 
-	public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
 	{
-		Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", i.definition.storeSpecificId, p));
+		Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
 	}
 
 	public void BuyItem (int Index)

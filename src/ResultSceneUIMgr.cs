@@ -51,7 +51,7 @@ public class ResultSceneUIMgr : MonoBehaviour
     /// <summary>
     /// Number of decimal digits in the score, used to size MinRand and MaxRand.
     /// </summary>
-    private int         cipher          = 0;
+    private int         digitCount      = 0;
     private float       HighScaleValue  = 3.0f;
     private float       CoinScaleValue  = 3.0f;
     private bool        IsPlayScoreActionSnd;
@@ -94,12 +94,12 @@ public class ResultSceneUIMgr : MonoBehaviour
         // Counts digits by repeated division by 10: 4523 gives 4, and a score of 0 gives 0.
         for (int DivideScore = CurrentScore; DivideScore > 0; DivideScore /= 10)
         {
-            cipher++;
+            digitCount++;
         }
 
         // Scales the range to the score's digit count: 4523 gives MinRand 1000 and MaxRand 10000,
         // and a score of 0 leaves 1 and 10.
-        for (int RandIndex = 1; RandIndex < cipher; RandIndex++)
+        for (int RandIndex = 1; RandIndex < digitCount; RandIndex++)
         {
             MinRand *= 10;
             MaxRand *= 10;

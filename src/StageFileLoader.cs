@@ -70,41 +70,41 @@ public class StageFileLoader : MonoBehaviour
 
     void Load()
     {
-        StageDataArray StageData = null;
+        StageDataArray stageDataArray = null;
 
         AssetBundle bundle = LoadAssetFromLocalDisk();
         if(bundle != null)
         {
-            StageData = (StageDataArray)XMLManager.LoadDataByAssetBundle(bundle, typeof(StageDataArray));
+            stageDataArray = (StageDataArray)XMLManager.LoadDataByAssetBundle(bundle, typeof(StageDataArray));
             Debug.Log("Stage Data Load From AssetBundle!!");
         }
 
-        if (StageData == null)
+        if (stageDataArray == null)
         {
-            StageData = (StageDataArray)XMLManager.LoadDataByInternalPath(StageDataFileName, typeof(StageDataArray));
+            stageDataArray = (StageDataArray)XMLManager.LoadDataByInternalPath(StageDataFileName, typeof(StageDataArray));
             Debug.Log("Stage Data Load From InternalBuffer!!");
         }
 
-        int TempIndex           = 0;
+        int ExpectedIndex       = 0;
         int StageDataTypeIndex  = 0;
 
         // Splits the list at breaks in index order: an entry stays in the current type while its
         // index is one more than the last. For example, indices 1,2,3,1,2 put 1 to 3 in Normal,
         // and since 1 is not the expected 4, put 1 and 2 in Infinite.
-        foreach (var it in StageData.StageDatas)
+        foreach (var it in stageDataArray.StageDatas)
         {
-            // TempIndex 0 means no entry has been read yet, so the first entry sets the starting
+            // ExpectedIndex 0 means no entry has been read yet, so the first entry sets the starting
             // index.
-            if (TempIndex == 0)
-                TempIndex = it.Index;
+            if (ExpectedIndex == 0)
+                ExpectedIndex = it.Index;
 
-            if (TempIndex != it.Index)
+            if (ExpectedIndex != it.Index)
             {
-                TempIndex = it.Index;
+                ExpectedIndex = it.Index;
                 StageDataTypeIndex++;
             }
 
-            TempIndex++;
+            ExpectedIndex++;
 
             StageDataDictionary[StageDataTypeIndex].Add(it.Index, it);
         }

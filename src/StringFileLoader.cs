@@ -116,10 +116,10 @@ public class StringFileLoader : MonoBehaviour {
 
 	public void RefreshUIText()
 	{
-		var mm = GameObject.Find ("_Director");
-		if (mm != null) 
+		var director = GameObject.Find ("_Director");
+		if (director != null) 
 		{
-			var mainMenu = mm.GetComponent<MainMenu>();
+			var mainMenu = director.GetComponent<MainMenu>();
 			mainMenu.RefreshUIText();
 
 			var shopScript = mainMenu.ShopPanel.GetComponent<Shop>();
@@ -135,10 +135,10 @@ public class StringFileLoader : MonoBehaviour {
 			infiniteStageGuidePanelMainMenu.RefreshUIText();
 		}
 
-		var m = GameObject.Find ("SceneMain");
-		if (m != null) 
+		var sceneMain = GameObject.Find ("SceneMain");
+		if (sceneMain != null) 
 		{
-			var main = m.GetComponent<Main>();
+			var main = sceneMain.GetComponent<Main>();
 			main.RefreshUIText();
 
 			var shopScript = main.ShopPanel.GetComponent<Shop>();

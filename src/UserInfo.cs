@@ -4,7 +4,7 @@ using System;
 
 public struct UserInfo
 {
-	public UserInfo(int highscore, int currentstageindex, int coin, int item_undo, int item_demolition, int item_redevelopment, int selectedlanguageindex, bool bgmon, bool effectsoundon, DateTime lastplayedtime, int dailyLoginNum, bool isConfirmAgreement, int isHighLevelBuilding)
+	public UserInfo(int highscore, int currentstageindex, int coin, int item_undo, int item_demolition, int item_redevelopment, int selectedlanguageindex, bool bgmon, bool effectsoundon, DateTime lastplayedtime, int dailyLoginNum, bool isConfirmAgreement, int highLevelBuilding)
 	{
 		this.HighScore = highscore;
 		this.CurrentStageIndex = currentstageindex;
@@ -20,7 +20,7 @@ public struct UserInfo
 		this.LastPlayedTime = lastplayedtime;
 		this.DailyLoginNum = dailyLoginNum;
 		this.IsConfirmTerms = isConfirmAgreement;
-		this.HighLevelBuilding = isHighLevelBuilding;
+		this.HighLevelBuilding = highLevelBuilding;
 	}
 
 	public int HighScore;
