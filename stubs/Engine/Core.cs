@@ -146,7 +146,6 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t) return t;
             return default(T);
         }
-        public Component GetComponent(Type type) => comps.Find(type.IsInstanceOfType);
         public T GetComponentInChildren<T>()
         {
             var l = GetComponentsInChildren<T>();
@@ -183,7 +182,6 @@ namespace UnityEngine
         public Transform transform => go?.transform;
         public override string name { get { return go?.name; } set { go.name = value; } }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         internal virtual void Cloned() { }
